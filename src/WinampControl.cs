@@ -40,7 +40,7 @@ namespace WinampX
 		public static extern int SendMessageA(IntPtr hWnd, int wMsg, int wParam, uint lParam);
 
 		[DllImport("user32.dll", CharSet=CharSet.Auto)]
-		public static extern int GetWindowText(IntPtr hWnd, string lpString, int cch);
+		public static extern int GetWindowText(IntPtr hWnd, [MarshalAs(UnmanagedType.LPTStr)] string lpString, int cch);
 
 		////
 		// Controls
