@@ -1,6 +1,4 @@
 #:project ../src/WinampX.csproj
-using System;
-using System.Linq;
 using System.Reflection;
 
 //// Calls the member named by the first argument with the int arguments that follow, by late binding,
