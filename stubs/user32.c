@@ -38,8 +38,9 @@ void *FindWindow(const char16_t *cls, const char16_t *name) {
 }
 
 int SendMessageA(void *win, int msg, int wParam, unsigned lParam) {
-	int result = 0, was = track;
+	int result = 0, was;
 	if (!win || !load()) return 0;
+	was = track;
 	if (msg == 0x0111) {
 		if (wParam == 40044 && track > 0) track--;
 		else if (wParam == 40045) state = 1, pos = 0;
