@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Web;
 
 namespace WinampX
@@ -40,7 +41,7 @@ namespace WinampX
 		public static extern int SendMessageA(IntPtr hWnd, int wMsg, int wParam, uint lParam);
 
 		[DllImport("user32.dll", CharSet=CharSet.Auto)]
-		public static extern int GetWindowText(IntPtr hWnd, [MarshalAs(UnmanagedType.LPTStr)] string lpString, int cch);
+		public static extern int GetWindowText(IntPtr hWnd, [MarshalAs(UnmanagedType.LPTStr)] StringBuilder lpString, int cch);
 
 		////
 		// Controls
@@ -96,12 +97,12 @@ namespace WinampX
 			IntPtr win = FindWindow(WINAMP, null);
 			// This fixed text stands in for the title when no player window is found.
 			if (win.Equals(IntPtr.Zero)) return "Click to run Winamp";
-			string title = new string('\x0', 1000);
-			int l = GetWindowText(win, title, title.Length);
+			StringBuilder title = new StringBuilder(1000);
+			int l = GetWindowText(win, title, title.Capacity);
 			// A length of zero or below, or one beyond the buffer, is reported as not playing.
-			if (l <= 0 || l > title.Length) return "  Not playing";
+			if (l <= 0 || l > title.Capacity) return "  Not playing";
 			// The title is HTML-encoded, so callers receive escaped text.
-			return HttpUtility.HtmlEncode(title.Substring(0, l));
+			return HttpUtility.HtmlEncode(title.ToString(0, l));
 		}
 
 		//// GetVolume
@@ -126,7 +127,7 @@ namespace WinampX
 			int sPos = SendMessageA(win, WM_USER, 0, IPC_GETOUTPUTTIME) / 1000;
 			// Scales the position to 0..255; for example, sPos 60 with msTotal 240 gives
 			// (60/240)*255 = 63.
-			if (msTotal >= 0 && sPos >= 0 && sPos <= msTotal && sPos >= 0)
+			if (msTotal > 0 && sPos >= 0 && sPos <= msTotal && sPos >= 0)
 				return (int) (((float) sPos / (float) msTotal) * 255);
 			else return 0;
 		}
