@@ -127,8 +127,8 @@ namespace WinampX
 			int sPos = SendMessageA(win, WM_USER, 0, IPC_GETOUTPUTTIME) / 1000;
 			// Scales the position to 0..255; for example, sPos 60 with msTotal 240 gives
 			// (60/240)*255 = 63.
-			if (msTotal > 0 && sPos >= 0 && sPos <= msTotal && sPos >= 0)
-				return (int) (((float) sPos / (float) msTotal) * 255);
+			if (msTotal > 0 && sPos >= 0 && sPos <= msTotal)
+				return (int) (((float) sPos / msTotal) * 255);
 			else return 0;
 		}
 
@@ -140,7 +140,7 @@ namespace WinampX
 			if (msTotal < 0) return; // Not playing
 			// This is the inverse of GetPos: pos 128 with msTotal 240 gives 128*240/255 ≈ 120.47,
 			// which times 1000 is 120470.
-			SendMessageA(win, WM_USER, (int) (((float) pos * (float) msTotal / 255)*1000), IPC_JUMPTOTIME);
+			SendMessageA(win, WM_USER, (int) (((float) pos * msTotal / 255)*1000), IPC_JUMPTOTIME);
 		}
 
 	}
